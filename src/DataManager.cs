@@ -364,6 +364,7 @@ public class DataManager : ManagerTemplate<DataManager>, ITickObject
     protected override void OnDispose()
     {
         reGetCount = 0;
+        isLoadComplete = false;
         if (loader != null)
         {
             // Releases the table bundle; the loaded tables are gone after dispose.
