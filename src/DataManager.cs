@@ -141,6 +141,11 @@ public class DataManager : ManagerTemplate<DataManager>, ITickObject
         }
         loader = AssetsLoader.Load(versionVO, delegate(AssetsLoader ld)
         {
+            // A load that Dispose dropped no longer reports.
+            if (ld != loader)
+            {
+                return;
+            }
             isLoadComplete = true;
             if (LoadDataComplete != null)
             {
@@ -148,6 +153,10 @@ public class DataManager : ManagerTemplate<DataManager>, ITickObject
             }
         }, delegate (AssetsLoader ld)
         {
+            if (ld != loader)
+            {
+                return;
+            }
             HttpUtil.MarkLoginProgress("DataManager_Load_TBL_ERROR", versionVO.url + "  loaderError: " + loader.GetLoaderError());
 			HttpUtil.ReportError("DataManager_Load_TBL_ERROR : " + versionVO.url + "  loaderError: " + loader.GetLoaderError());
 
@@ -365,10 +374,13 @@ public class DataManager : ManagerTemplate<DataManager>, ITickObject
     {
         reGetCount = 0;
         isLoadComplete = false;
+        EventManager.instance.RemoveEventListener(VersionManager.instance, VersionManager.VERSION_PREPARE_COMPLETE, _OnVersionPrepareComplete);
+        ZALMERIOBaseEngine.RemoveTickObject(instance);
         if (loader != null)
         {
             // Releases the table bundle; the loaded tables are gone after dispose.
             AssetsLoader.Unload(loader.versionVO.id, true);
+            loader = null;
         }
     }
 }

@@ -91,10 +91,6 @@ public class DataManagerTests
             Assert.Equal(0.4 + 0.1 * done / 56, progress[done], 5);
         }
         Assert.Equal(56, ready.IndexOf(true));
-        // Were the tick still on, the disposed load would report its progress again.
-        DataManager.instance.Dispose();
-        Play(0.1);
-        Assert.Equal(57, progress.Count);
     }
 
     [Fact]
@@ -106,10 +102,20 @@ public class DataManagerTests
         Assert.Null(DataManager.instance.GetData<TextAsset>("weapon"));
         Assert.Contains("weapon:--------GetData----error--", log.ToString());
 
+        AssetsLoader tables = AssetsLoader.Get("TBL");
         DataManager.instance.Dispose();
         Assert.Null(AssetsLoader.Get("TBL"));
-        Assert.Null(DataManager.instance.GetData<TextAsset>("item"));
+        Assert.Null(tables.GetAsset("item", typeof(TextAsset)));
         progress.Clear();
+        // Disposed while the version list, then the table bundle, loads.
+        foreach (double loading in new[] { 0, 0.1 })
+        {
+            DataManager.instance.StartDataLoad("1.0");
+            Play(loading);
+            DataManager.instance.Dispose();
+            Play(7);
+            Assert.Empty(progress);
+        }
         DataManager.instance.StartDataLoad("1.0");
         Play(7);
         Assert.Equal(0.5, progress[progress.Count - 1], 5);
