@@ -141,11 +141,6 @@ public class DataManager : ManagerTemplate<DataManager>, ITickObject
         }
         loader = AssetsLoader.Load(versionVO, delegate(AssetsLoader ld)
         {
-            // A load that Dispose dropped no longer reports.
-            if (ld != loader)
-            {
-                return;
-            }
             isLoadComplete = true;
             if (LoadDataComplete != null)
             {
@@ -153,10 +148,6 @@ public class DataManager : ManagerTemplate<DataManager>, ITickObject
             }
         }, delegate (AssetsLoader ld)
         {
-            if (ld != loader)
-            {
-                return;
-            }
             HttpUtil.MarkLoginProgress("DataManager_Load_TBL_ERROR", versionVO.url + "  loaderError: " + loader.GetLoaderError());
 			HttpUtil.ReportError("DataManager_Load_TBL_ERROR : " + versionVO.url + "  loaderError: " + loader.GetLoaderError());
 

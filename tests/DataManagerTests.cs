@@ -23,7 +23,6 @@ public class DataManagerTests
         {
             UnityEngine.Object.Destroy(engineObject);
             EventManager.instance.RemoveEventListener(SocketManager.instance, SocketManager.DISCONNECT_SHOW_PANEL, ClosePanel.Show);
-            ZALMERIOBaseEngine.RemoveTickObject(DataManager.instance);
             DataManager.instance.Dispose();
         }
         Console.SetOut(log);

@@ -68,6 +68,11 @@ public class AssetsLoader
     {
         www = new WWW(versionVO.url);
         yield return www;
+        // Unloaded while loading: the bundle is not taken and no callback comes.
+        if (Get(id) != this)
+        {
+            yield break;
+        }
         if (www.error != null)
         {
             onError(this);
