@@ -188,15 +188,15 @@ public class DataManager : ManagerTemplate<DataManager>, ITickObject
         else if (ManagerList.Count > 0)
         {
             Debug.Log("DataManager update " + ManagerList[0]);
-            long start2 = System.DateTime.Now.Ticks;
+            long start = System.DateTime.Now.Ticks;
             // Only the head entry runs each frame, spreading the startup cost over frames; it is
             // removed after the call, so an init that throws stays at the head and is called again
             // next frame.
             ManagerList[0]();
 
-            long end2 = System.DateTime.Now.Ticks - start2;
-            total += end2;
-            TimeManager.instance.nExData += ("   ****manger cout   " + ManagerList.Count + "       t:" + end2);
+            long elapsed = System.DateTime.Now.Ticks - start;
+            total += elapsed;
+            TimeManager.instance.nExData += ("   ****manger cout   " + ManagerList.Count + "       t:" + elapsed);
             ManagerList.RemoveAt(0);
 
             LoadingData loadData = new LoadingData();
